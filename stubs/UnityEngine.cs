@@ -157,7 +157,7 @@ public static class Physics
         {
             // The centre enters the collider grown by the box.
             Vector3 at = collider.transform.position - center, half = collider.size / 2, reach = half + halfExtents, step = direction.normalized, normal = new();
-            float enter = -1 / 0f, exit = maxDistance;
+            float enter = float.NegativeInfinity, exit = maxDistance;
             foreach (Vector3 axis in new[] { Vector3.right, Vector3.up, Vector3.forward })
             {
                 float along = Vector3.Dot(step, axis), low = Vector3.Dot(at - reach, axis) / along, high = Vector3.Dot(at + reach, axis) / along;
