@@ -137,7 +137,7 @@ public class BirdController : MonoBehaviour
         }
         else
         {
-            GetComponent<CharacterController>().Move(difference.normalized * Time.deltaTime * speed / 2.0f);
+            transform.position += difference.normalized * Time.deltaTime * speed / 2.0f;
         }
     }
 
