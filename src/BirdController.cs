@@ -24,7 +24,7 @@ public class BirdController : MonoBehaviour
     Mode mode = Mode.Standing;
 
     Vector3 targetPosition;
-    Quaternion standingRotation;
+    Quaternion standingRotation = Quaternion.identity;
 
     GameObject tracker;
 
