@@ -74,6 +74,8 @@ public class BirdTests
     [Fact]
     public void StandingBirdRidesItsSurface()
     {
+        scene.Run(1);
+        Assert.Equal(Quaternion.identity, scene.bird.avvy.transform.rotation);
         Land();
         Vector3 stood = bird.position;
         scene.ground.transform.position += new Vector3(1, 2, 0);
