@@ -55,8 +55,6 @@ public class BirdController : MonoBehaviour
 
     void Update()
     {
-        CharacterController controller = GetComponent<CharacterController>();
-
         // Angles accumulate without limit; Y is subtracted so moving the mouse up pitches the nose
         // up.
         vertical -= Input.GetAxis("Mouse Y");
@@ -145,8 +143,7 @@ public class BirdController : MonoBehaviour
     {
         if (Input.GetKey("space"))
         {
-            Vector3 playerMovement = Vector3.forward;
-            GetComponent<CharacterController>().Move(transform.TransformDirection(playerMovement) * speed * Time.deltaTime);
+            GetComponent<CharacterController>().Move(transform.TransformDirection(Vector3.forward) * speed * Time.deltaTime);
         }
         else
         {
@@ -163,17 +160,13 @@ public class BirdController : MonoBehaviour
     {
         hitInfo = default(RaycastHit);
         RaycastHit hit;
-        int xStart = -count;
-        int xEnd = count;
-        int yStart = -count;
-        int yEnd = count;
         bool foundHit = false;
         // Below the smallest possible dot (-1), so the first qualifying hit always wins.
         float minAngle = -2.0f;
 
-        for (int x = xStart; x <= xEnd; x++)
+        for (int x = -count; x <= count; x++)
         {
-            for (int y = yStart; y <= yEnd; y++)
+            for (int y = -count; y <= count; y++)
             {
                 // Lateral spread is x·bounds.x; with bounds 0.25 and count 2 it spans -0.5 to 0.5
                 // against a forward of 1.
