@@ -1,6 +1,6 @@
 using UnityEngine;
 
-// Plays the host: runs the input lines' frames.
+// Plays the host: runs the frames of each line of input and prints the state.
 Scene scene = new Scene();
 string line;
 while ((line = Console.ReadLine()) != null)

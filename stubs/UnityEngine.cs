@@ -149,7 +149,7 @@ public struct RaycastHit
 
 public static class Physics
 {
-    // The nearest hit, but none overlapped at the start.
+    // The nearest hit, but none overlapped at the start; orientation is not used.
     public static bool BoxCast(Vector3 center, Vector3 halfExtents, Vector3 direction, out RaycastHit hitInfo, Quaternion orientation, float maxDistance)
     {
         hitInfo = default;
